@@ -355,8 +355,8 @@ namespace VelviVex
             object sender,
             RoutedEventArgs e)
         {
-            // Prints even when the filter matches nothing; the page then carries only the title
-            // and filter values.
+            // With no matching entries PrintHistory shows 印刷するデータがありません and opens no
+            // preview.
             var entries = GetFilteredEntries();
 
             string year =

@@ -19,7 +19,7 @@ namespace VelviVex
         /// by IsSpecialPrintTarget, each with its own total, and the filter values are printed as
         /// given.
         /// </summary>
-        public static void PrintHistory(
+        public static void PrintHistoryDirect(
             List<BookEntry> entries,
             string year,
             string month,
