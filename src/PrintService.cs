@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Printing;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
@@ -967,6 +968,23 @@ namespace VelviVex
             }
 
             return preview;
+        }
+
+        /// <summary>
+        /// The owner's-account items, 事業主貸 and 事業主借, printed apart from the other entries.
+        /// </summary>
+        private static bool IsSpecialPrintTarget(BookEntry entry)
+        {
+            return entry.Item == "事業主貸" || entry.Item == "事業主借";
+        }
+
+        /// <summary>
+        /// Names that differ only by surrounding spaces or by full-width and half-width characters
+        /// make one row.
+        /// </summary>
+        private static string NormalizeItemForSummary(BookEntry entry)
+        {
+            return entry.Item.Normalize(NormalizationForm.FormKC).Trim();
         }
     }
 }
