@@ -635,6 +635,12 @@ namespace VelviVex
             string title =
                 "サクラ 帳簿管理\u3000勘定科目別合計表";
 
+            // Only the selected year's entries are counted, as in CreateAnnualSummaryDocument.
+            entries =
+                entries
+                    .Where(x => x.Date.Year == selectedYear)
+                    .ToList();
+
             // Grouping on both type and item keeps one item name used under both types as two
             // rows. Ordering puts 収入 first, 支出 second and any other type last, with items by name
             // within each type.
