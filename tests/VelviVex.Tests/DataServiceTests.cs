@@ -32,6 +32,11 @@ namespace VelviVex.Tests
             return DataService.LoadEntries().Where(x => x.Note.StartsWith(mark)).ToList();
         }
 
+        private static (DateTime, string, string, decimal, string) Fields(BookEntry entry)
+        {
+            return (entry.Date, entry.Type, entry.Item, entry.Amount, entry.Note);
+        }
+
         [Fact]
         public void NewEntry_IsReadBackWithItsDateTypeItemAmountAndNote()
         {
@@ -46,11 +51,9 @@ namespace VelviVex.Tests
 
             BookEntry entry = Assert.Single(Mine());
 
-            Assert.Equal(new DateTime(2026, 3, 14), entry.Date);
-            Assert.Equal("収入", entry.Type);
-            Assert.Equal("売上", entry.Item);
-            Assert.Equal(12345.67m, entry.Amount);
-            Assert.Equal(mark + "三月分", entry.Note);
+            Assert.Equal(
+                (new DateTime(2026, 3, 14), "収入", "売上", 12345.67m, mark + "三月分"),
+                Fields(entry));
         }
 
         [Fact]
@@ -95,20 +98,14 @@ namespace VelviVex.Tests
 
             Assert.Equal(2, entries.Count);
 
-            BookEntry kept = entries[0];
-            Assert.Equal(new DateTime(2026, 5, 2), kept.Date);
-            Assert.Equal("支出", kept.Type);
-            Assert.Equal("食費", kept.Item);
-            Assert.Equal(1000m, kept.Amount);
-            Assert.Equal(mark + "kept", kept.Note);
+            Assert.Equal(
+                (new DateTime(2026, 5, 2), "支出", "食費", 1000m, mark + "kept"),
+                Fields(entries[0]));
 
-            BookEntry changed = entries[1];
-            Assert.Equal(edited.Id, changed.Id);
-            Assert.Equal(new DateTime(2026, 6, 30), changed.Date);
-            Assert.Equal("収入", changed.Type);
-            Assert.Equal("返金", changed.Item);
-            Assert.Equal(2500m, changed.Amount);
-            Assert.Equal(mark + "edited again", changed.Note);
+            Assert.Equal(edited.Id, entries[1].Id);
+            Assert.Equal(
+                (new DateTime(2026, 6, 30), "収入", "返金", 2500m, mark + "edited again"),
+                Fields(entries[1]));
         }
 
         [Fact]
