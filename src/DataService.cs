@@ -30,7 +30,7 @@ namespace VelviVex
         {
             get
             {
-                return $"Data Source={DatabaseFile}";
+                return $"Data Source={DatabaseFile};Pooling=False";
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -152,6 +153,34 @@ namespace VelviVex.Tests
                 DataService.LoadItems("支出").Where(x => x.StartsWith(mark)));
             Assert.Contains(first, DataService.LoadItems("収入"));
             Assert.Equal(first, Assert.Single(Mine()).Item);
+        }
+
+        [Fact]
+        public void Restore_CopyingABackupOverTheLedgerBringsBackItsEntries_AndNoCallLeavesTheFileOpen()
+        {
+            // The path BackupWindow.GetDatabasePath builds.
+            string ledger = Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                "VelviVex",
+                "VelviVex.db");
+            string backup = Path.Combine(
+                Path.GetDirectoryName(Path.GetDirectoryName(ledger))!,
+                mark + ".db");
+
+            Add(new DateTime(2026, 9, 1), "backed up");
+            File.Copy(ledger, backup);
+            Add(new DateTime(2026, 9, 2), "after backup");
+
+            if (OperatingSystem.IsLinux())
+            {
+                Assert.DoesNotContain(
+                    Directory.GetFiles("/proc/self/fd"),
+                    x => new FileInfo(x).LinkTarget == ledger);
+            }
+
+            File.Copy(backup, ledger, true);
+
+            Assert.Equal(mark + "backed up", Assert.Single(Mine()).Note);
         }
     }
 }
