@@ -158,14 +158,12 @@ namespace VelviVex.Tests
         [Fact]
         public void Restore_CopyingABackupOverTheLedgerBringsBackItsEntries_AndNoCallLeavesTheFileOpen()
         {
+            string folder =
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+
             // The path BackupWindow.GetDatabasePath builds.
-            string ledger = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                "VelviVex",
-                "VelviVex.db");
-            string backup = Path.Combine(
-                Path.GetDirectoryName(Path.GetDirectoryName(ledger))!,
-                mark + ".db");
+            string ledger = Path.Combine(folder, "VelviVex", "VelviVex.db");
+            string backup = Path.Combine(folder, mark + ".db");
 
             Add(new DateTime(2026, 9, 1), "backed up");
             File.Copy(ledger, backup);
