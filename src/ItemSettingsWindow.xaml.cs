@@ -12,8 +12,9 @@ namespace VelviVex
             cmbType.Items.Add("支出");
             cmbType.Items.Add("収入");
 
-            // Defaults are added on every open and before a type is selected, so the first list
-            // load already includes them. How a repeated add behaves is up to DataService.AddItem.
+            // Defaults are added before a type is selected, so the first list load already
+            // includes them. They are added only while no item of either type is stored, so a
+            // deleted default does not come back on the next open.
             CreateDefaultItems();
 
             // Setting the selection raises SelectionChanged, which loads the list.
@@ -21,6 +22,12 @@ namespace VelviVex
         }
         private void CreateDefaultItems()
         {
+            if (DataService.LoadItems("支出").Count > 0
+                || DataService.LoadItems("収入").Count > 0)
+            {
+                return;
+            }
+
             string[] expenseItems =
             {
                 "食費",
