@@ -616,9 +616,11 @@ namespace VelviVex
             string selectedItem,
             bool isLandscape)
         {
-            // Page size is in WPF units. Landscape only widens the page to 1485; the height stays
-            // 1050.
-            const double pageHeight = 1050;
+            // Page size is in WPF units. Landscape swaps the portrait 1050 x 1485 to 1485 x 1050.
+            double pageHeight =
+                isLandscape
+                ? 1050
+                : 1485;
             const double contentHeight = 900;
 
             double pageWidth =
@@ -799,10 +801,12 @@ namespace VelviVex
                 pageIndex < pageCount;
                 pageIndex++)
             {
-                // One section per page, carrying the total page count in its Tag.
+                // One section per page, each after the first starting a new page, carrying the
+                // total page count in its Tag.
                 var section =
                     new Section
                     {
+                        BreakPageBefore = pageIndex > 0,
                         Tag = new PrintPageNumberTag
                         {
                             TotalPages = pageCount
@@ -879,7 +883,7 @@ namespace VelviVex
                             // right-aligned in 24 characters.
                             paragraph.Inlines.Add(
                                 new Run(
-                                    $"{"認定 " + specialRecognitionTotal,24:N0} " + $"{"控除 " + specialDeductionTotal,24:N0}\n"));
+                                    $"{"認定 " + specialRecognitionTotal.ToString("N0"),24} " + $"{"控除 " + specialDeductionTotal.ToString("N0"),24}\n"));
                         }
 
                         if (hasNormalTargets && hasSpecialTargets)
