@@ -319,6 +319,9 @@ namespace VelviVex
                     dataRange.Style.Border.LeftBorder =
                         XLBorderStyleValues.Thin;
 
+                    dataRange.Style.Border.RightBorder =
+                        XLBorderStyleValues.Thin;
+
                     dataRange.Style.Border.InsideBorder =
                         XLBorderStyleValues.Thin;
 

@@ -54,8 +54,8 @@ namespace VelviVex
             LoadItems(entry.Type);
             cmbItem.SelectedItem = entry.Item;
             // Group separators are accepted by decimal.TryParse on save. For example, 12345 is
-            // shown as "12,345" and parses back to 12345.
-            txtAmount.Text = entry.Amount.ToString("#,##0");
+            // shown as "12,345" and parses back to 12345; a fractional part is shown in full.
+            txtAmount.Text = entry.Amount.ToString("#,##0.############################");
             cmbNote.Text = entry.Note;
         }
 
