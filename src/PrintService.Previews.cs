@@ -55,8 +55,6 @@ namespace VelviVex
         {
             var entries = DataService.LoadEntries();
 
-            CreateAnnualSummaryDocument(entries, selectedYear, true);
-
             var previewWindow = new AnnualSummaryPrintPreviewWindow(entries, selectedYear);
 
             if (Application.Current.MainWindow != null)

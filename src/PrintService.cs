@@ -1,4 +1,3 @@
-using ClosedXML.Excel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,7 +80,7 @@ namespace VelviVex
             pageGrid.Background = Brushes.White;
 
             // Content row is the page height minus the page margin and the 55-pixel footer row
-            // below it. If PageMargin were 40, this row would be 1122.5 - 40 - 55 = 1027.5.
+            // below it. With PageMargin at 40, this row is 1122.5 - 40 - 55 = 1027.5.
             pageGrid.RowDefinitions.Add(
                 new RowDefinition
                 {
@@ -621,7 +620,6 @@ namespace VelviVex
                 isLandscape
                 ? 1050
                 : 1485;
-            const double contentHeight = 900;
 
             double pageWidth =
                 isLandscape
@@ -889,7 +887,7 @@ namespace VelviVex
                         if (hasNormalTargets && hasSpecialTargets)
                         {
                             paragraph.Inlines.Add(
-                                new Run($"\n"));
+                                new Run("\n"));
 
                             paragraph.Inlines.Add(
                                 new Run("\n"));
